@@ -466,7 +466,7 @@ namespace UnityEngine.SceneManagement
             catch (TargetInvocationException e)
             {
                 // As in the engine, a script's exception is written to the console and the frame goes on.
-                Console.WriteLine(e.InnerException);
+                Console.WriteLine(e.InnerException.GetType().Name + ": " + e.InnerException.Message);
                 return null;
             }
         }
@@ -483,7 +483,7 @@ namespace UnityEngine.SceneManagement
             }
             catch (Exception e)
             {
-                Console.WriteLine(e);
+                Console.WriteLine(e.GetType().Name + ": " + e.Message);
             }
             routines.Remove(r);
         }
