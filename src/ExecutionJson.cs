@@ -41,20 +41,20 @@ public class ExecutionJson : MonoBehaviour
 {
     [Header("VALUES BLOCKS")]
     public string jsonFileBlocks;
-    Blocks fileBlocks = new Blocks();
+    BlockData fileBlocks = new BlockData();
 
     [Header("VALUES RESULTS")]
     public string jsonFileGame;
-    Results fileResults = new Results();
+    GameData fileResults = new GameData();
 
     public List<Results> results;
 
     private void Awake()
     {
-        // Both files sit under Application.dataPath, while UiJson reads results.json from
-        // persistentDataPath.
+        // results.json sits under persistentDataPath, where UiJson reads it; blocks.json stays
+        // under Application.dataPath.
         jsonFileBlocks = Application.dataPath + "/blocks.json";
-        jsonFileGame = Application.dataPath + "/results.json";
+        jsonFileGame = Application.persistentDataPath + "/results.json";
     }
 
     void Start()
@@ -70,7 +70,7 @@ public class ExecutionJson : MonoBehaviour
         if (File.Exists(jsonFileBlocks))
         {
             string json = System.IO.File.ReadAllText(jsonFileBlocks);
-            fileBlocks = JsonUtility.FromJson<Blocks>(json);
+            fileBlocks = JsonUtility.FromJson<BlockData>(json);
 
             Debug.Log(fileBlocks);
             Debug.Log("Datos cargados");
@@ -86,7 +86,7 @@ public class ExecutionJson : MonoBehaviour
         if (File.Exists(jsonFileGame))
         {
             string json = File.ReadAllText(jsonFileGame);
-            fileResults = JsonUtility.FromJson<Results>(json);
+            fileResults = JsonUtility.FromJson<GameData>(json);
 
             Debug.Log(fileResults);
             Debug.Log("Datos cargados");
