@@ -159,7 +159,7 @@ public class Game
             Console.WriteLine("Board, cells " + createCards.gridCartas.cellSize + ":");
             foreach (var row in Cards().OrderBy(c => c.posCarta.x).GroupBy(c => c.posCarta.y).OrderBy(r => r.Key))
             {
-                Console.WriteLine("  " + string.Join(" ", row.Select(c => c.GetComponent<Image>().sprite == back ? "#" : c.GetComponent<Image>().sprite.name)));
+                Console.WriteLine("  " + string.Join(" ", row.Select(c => c.GetComponent<Image>().sprite).Select(s => s == back ? "#" : s.name)));
             }
         }
         if (showResults)

@@ -465,11 +465,13 @@ namespace UnityEngine.SceneManagement
             }
             catch (TargetInvocationException e)
             {
-                // As in the engine, a script's exception is written to the console and the frame goes on.
-                Console.WriteLine(e.InnerException.GetType().Name + ": " + e.InnerException.Message);
+                Report(e.InnerException);
                 return null;
             }
         }
+
+        // As in the engine, a script's exception is written to the console and the frame goes on.
+        static void Report(Exception e) => Console.WriteLine(e.GetType().Name + ": " + e.Message);
 
         internal static void Step(Routine r)
         {
@@ -483,7 +485,7 @@ namespace UnityEngine.SceneManagement
             }
             catch (Exception e)
             {
-                Console.WriteLine(e.GetType().Name + ": " + e.Message);
+                Report(e);
             }
             routines.Remove(r);
         }
