@@ -87,6 +87,7 @@ public class ExecutionJson : MonoBehaviour
         {
             string json = File.ReadAllText(jsonFileGame);
             fileResults = JsonUtility.FromJson<GameData>(json);
+            results.AddRange(fileResults.results);
 
             Debug.Log(fileResults);
             Debug.Log("Datos cargados");

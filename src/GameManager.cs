@@ -88,6 +88,7 @@ public class GameManager : MonoBehaviour
     {
     RegistrarResultado();
     pnlWinner.SetActive(false);
+    background.Play();
     ResetValues();
     }
 

@@ -126,6 +126,11 @@ public class GameTests : IDisposable
         Assert.Equal("Name: Ana", game.uiJson.playerNameText1.text);
         Assert.Equal("Time Game: 3", game.uiJson.timeText1.text);
         Assert.Equal("Score: 20", game.uiJson.scoreText1.text);
+        Game next = Game.Build();
+        next.Command("login Bea");
+        next.Command("menu");
+        var all = JsonUtility.FromJson<GameData>(File.ReadAllText(Path.Combine(folder, "results.json"))).results;
+        Assert.Equal(new[] { "Ana", "Bea" }, all.Select(r => r.namePlayer));
     }
 
     [Fact]
