@@ -38,6 +38,8 @@ public class GameTests : IDisposable
         Card(face, 1).OnMouseDown();
     }
 
+    Results[] Saved() => JsonUtility.FromJson<GameData>(File.ReadAllText(Path.Combine(folder, "results.json"))).results;
+
     static string Output(Action act)
     {
         var output = new StringWriter();
@@ -120,7 +122,7 @@ public class GameTests : IDisposable
         game.Command("menu");
         Assert.Equal("", game.inputName.text);
         Assert.True(game.panels[0].activeSelf && !game.panels[1].activeSelf && game.background.isPlaying);
-        var saved = JsonUtility.FromJson<GameData>(File.ReadAllText(Path.Combine(folder, "results.json"))).results.Single();
+        var saved = Saved().Single();
         Assert.Equal(("Ana", 1, 3, 1, 20), (saved.namePlayer, saved.attempts, saved.timeGame, saved.pairs, saved.score));
         game.Command("results");
         Assert.Equal("Name: Ana", game.uiJson.playerNameText1.text);
@@ -129,8 +131,7 @@ public class GameTests : IDisposable
         Game next = Game.Build();
         next.Command("login Bea");
         next.Command("menu");
-        var all = JsonUtility.FromJson<GameData>(File.ReadAllText(Path.Combine(folder, "results.json"))).results;
-        Assert.Equal(new[] { "Ana", "Bea" }, all.Select(r => r.namePlayer));
+        Assert.Equal(new[] { "Ana", "Bea" }, Saved().Select(r => r.namePlayer));
     }
 
     [Fact]
