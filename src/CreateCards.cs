@@ -153,16 +153,16 @@ public class CreateCards : MonoBehaviour
             i = Random.Range(a, cartas.Count);
 
             //Intercambiar
-            Vector2 prevplay = cartas[a].GetComponent<RectTransform>().anchoredPosition;
+            Vector2 prevPosition = cartas[a].GetComponent<RectTransform>().anchoredPosition;
             // Only screen positions and posCarta move; list order, numCarta and blockData stay as
             // dealt.
             cartas[a].GetComponent<RectTransform>().anchoredPosition = cartas[i].GetComponent<RectTransform>().anchoredPosition;
-            cartas[i].GetComponent<RectTransform>().anchoredPosition = prevplay;
+            cartas[i].GetComponent<RectTransform>().anchoredPosition = prevPosition;
 
             //Intercambiar posicion
-            Vector2 prevPlay2 = cartas[a].GetComponent<CardSingle>().posCarta;
+            Vector2 prevPosCarta = cartas[a].GetComponent<CardSingle>().posCarta;
             cartas[a].GetComponent<CardSingle>().posCarta = cartas[i].GetComponent<CardSingle>().posCarta;
-            cartas[i].GetComponent<CardSingle>().posCarta = prevPlay2;
+            cartas[i].GetComponent<CardSingle>().posCarta = prevPosCarta;
         }
     }
 
